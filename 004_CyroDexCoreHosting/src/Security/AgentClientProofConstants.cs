@@ -17,5 +17,5 @@ public static class AgentClientProofConstants
     /// 中文说明：
     /// 这个密钥不会经过 API 传输，只会参与本地 HMAC 运算。
     /// </summary>
-    public const string ProofSecret = "<BASE64_PROOF_SECRET>";
+    public const string ProofSecret = "dfGPBMVISjt3L0YivrUTcBd1J4eQ9oXqARyWvALZdq4=";
 }
