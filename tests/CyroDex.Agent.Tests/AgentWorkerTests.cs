@@ -1,8 +1,6 @@
-using System.Text.Json;
 using CyroDex.Agent.Core.Infrastructure;
 using CyroDex.Agent.Service.Infrastructure;
 using CyroDex.Agent.Service.Services;
-using CyroDex.Core.Commons;
 using CyroDex.Core.Models;
 
 namespace CyroDex.Agent.Tests;
@@ -22,9 +20,8 @@ public sealed class AgentWorkerTests
     {
         TestMachine.WriteIisConfig();
         var certificate = TestMachine.CreateCertificate("c1", DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(30));
-        File.WriteAllText(_central_service.SnapshotFile, JsonSerializer.Serialize(
-            new DeploySnapshot { Bindings = { TestMachine.HttpsBinding("b1", "c1") }, Certificates = { certificate } },
-            GlobalJsonOptions.Default));
+        _central_service.Serve(
+            new DeploySnapshot { Bindings = { TestMachine.HttpsBinding("b1", "c1") }, Certificates = { certificate } });
         var agent_identity_store = new AgentIdentityStore();
         agent_identity_store.Clear();
 

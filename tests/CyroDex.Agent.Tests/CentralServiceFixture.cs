@@ -1,5 +1,8 @@
+using System.Text.Json;
 using CyroDex.Agent.Core.Settings;
 using CyroDex.CentralService.Stub;
+using CyroDex.Core.Commons;
+using CyroDex.Core.Models;
 using Microsoft.AspNetCore.Builder;
 
 namespace CyroDex.Agent.Tests;
@@ -21,6 +24,11 @@ public sealed class CentralServiceFixture : IAsyncLifetime
     public AgentSettings Settings(string access_key_secret = AccessKeySecret)
     {
         return new AgentSettings { BaseUrl = BaseUrl, AccessKeyId = AccessKeyId, AccessKeySecret = access_key_secret };
+    }
+
+    public void Serve(DeploySnapshot snapshot)
+    {
+        File.WriteAllText(SnapshotFile, JsonSerializer.Serialize(snapshot, GlobalJsonOptions.Default));
     }
 
     public async Task InitializeAsync()

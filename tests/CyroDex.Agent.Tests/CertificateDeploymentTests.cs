@@ -26,11 +26,10 @@ public sealed class CertificateDeploymentTests
     {
         TestMachine.WriteIisConfig();
         var certificate = TestMachine.CreateCertificate("c1", DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(30));
-        var snapshot = new DeploySnapshot {
+        _central_service.Serve(new DeploySnapshot {
             Bindings = { TestMachine.HttpsBinding("b1", "c1"), TestMachine.HttpsBinding("gone", "c1", port: "8443") },
             Certificates = { certificate },
-        };
-        File.WriteAllText(_central_service.SnapshotFile, JsonSerializer.Serialize(snapshot, GlobalJsonOptions.Default));
+        });
 
         using var http_client = new HttpClient();
         var agent_api_client = new AgentApiClient(http_client, _central_service.Settings());
