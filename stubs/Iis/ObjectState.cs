@@ -3,9 +3,6 @@ namespace Microsoft.Web.Administration;
 
 public enum ObjectState
 {
-    Starting,
     Started,
-    Stopping,
-    Stopped,
-    Unknown
+    Stopped
 }

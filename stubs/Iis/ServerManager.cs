@@ -19,7 +19,7 @@ public sealed class ServerManager : IDisposable
 
     public IReadOnlyList<Site> Sites { get; }
 
-    public static string GetConfigPath()
+    private static string GetConfigPath()
     {
         var configured_path = Environment.GetEnvironmentVariable("CYRODEX_IIS_CONFIG");
         if (!string.IsNullOrWhiteSpace(configured_path))

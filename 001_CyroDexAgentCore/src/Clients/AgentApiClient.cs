@@ -17,12 +17,12 @@ namespace CyroDex.Agent.Core.Clients;
 /// </summary>
 public sealed class AgentApiClient
 {
-    public const string AccessTokenPath = "/api/agent/access-token";
-    public const string AccessKeyIdHeader = "X-Access-Key-Id";
-    public const string AccessKeySecretHeader = "X-Access-Key-Secret";
-    public const string TimestampHeader = "X-Timestamp";
-    public const string NonceHeader = "X-Nonce";
-    public const string ProofHeader = "X-Proof";
+    private const string AccessTokenPath = "/api/agent/access-token";
+    private const string AccessKeyIdHeader = "X-Access-Key-Id";
+    private const string AccessKeySecretHeader = "X-Access-Key-Secret";
+    private const string TimestampHeader = "X-Timestamp";
+    private const string NonceHeader = "X-Nonce";
+    private const string ProofHeader = "X-Proof";
 
     private readonly HttpClient _http_client;
     private readonly AgentSettings _agent_settings;
