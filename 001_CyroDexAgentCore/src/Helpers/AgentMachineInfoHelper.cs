@@ -54,7 +54,7 @@ public static class AgentMachineInfoHelper
             if (!string.IsNullOrWhiteSpace(major) &&
                 !string.IsNullOrWhiteSpace(minor))
             {
-                return $"IIS {major}.{minor}"
+                return $"{major}.{minor}"
                     .Replace("Version", "", StringComparison.OrdinalIgnoreCase)
                     .Trim();
             }

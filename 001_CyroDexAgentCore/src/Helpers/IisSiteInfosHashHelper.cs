@@ -22,7 +22,7 @@ public static class IisSiteInfosHashHelper
         }
 
         var normalized_site_infos = site_infos
-            .OrderBy(x => x.SiteId, StringComparer.Ordinal)
+            .OrderBy(x => x.SiteId ?? "", StringComparer.Ordinal)
             .Select(site => new
             {
                 SiteId = site.SiteId ?? "",
@@ -30,10 +30,10 @@ public static class IisSiteInfosHashHelper
                 State = site.State ?? "",
                 PhysicalPath = site.PhysicalPath ?? "",
                 Bindings = site.Bindings
-                    .OrderBy(b => b.Protocol, StringComparer.Ordinal)
-                    .ThenBy(b => b.IpAddress, StringComparer.Ordinal)
-                    .ThenBy(b => b.Port, StringComparer.Ordinal)
-                    .ThenBy(b => b.Host, StringComparer.Ordinal)
+                    .OrderBy(b => b.Protocol ?? "", StringComparer.Ordinal)
+                    .ThenBy(b => b.IpAddress ?? "", StringComparer.Ordinal)
+                    .ThenBy(b => b.Port ?? "", StringComparer.Ordinal)
+                    .ThenBy(b => b.Host ?? "", StringComparer.Ordinal)
                     .Select(binding => new
                     {
                         Protocol = binding.Protocol ?? "",
