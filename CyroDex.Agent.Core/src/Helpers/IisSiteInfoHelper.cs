@@ -16,41 +16,41 @@ public static class IisSiteInfoHelper
 
         try
         {
-            using var ss = new ServerManager();
+            using var server_manager = new ServerManager();
 
-            foreach (var ss_site in ss.Sites)
+            foreach (var iis_site in server_manager.Sites)
             {
                 var site = new IisSiteInfo
                 {
-                    SiteId = ss_site.Id.ToString(),
-                    SiteName = ss_site.Name,
-                    State = ss_site.State.ToString(),
-                    PhysicalPath = ss_site.Applications["/"].VirtualDirectories["/"].PhysicalPath
+                    SiteId = iis_site.Id.ToString(),
+                    SiteName = iis_site.Name,
+                    State = iis_site.State.ToString(),
+                    PhysicalPath = iis_site.Applications["/"].VirtualDirectories["/"].PhysicalPath
                 };
 
-                foreach (var ss_sb in ss_site.Bindings)
+                foreach (var iis_binding in iis_site.Bindings)
                 {
                     var (ipAddress, port, host) =
-                        BindingInformationHelper.ParseBindingInformation(ss_sb.BindingInformation);
+                        BindingInformationHelper.ParseBindingInformation(iis_binding.BindingInformation);
 
                     var bindingInfo = new IisBindingInfo
                     {
-                        Protocol = ss_sb.Protocol,
+                        Protocol = iis_binding.Protocol,
                         IpAddress = ipAddress,
                         Port = port,
                         Host = host,
-                        SslFlags = BindingInformationHelper.GetSslFlags(ss_sb)
+                        SslFlags = BindingInformationHelper.GetSslFlags(iis_binding)
                     };
 
-                    if (ss_sb.Protocol.Equals("https", StringComparison.OrdinalIgnoreCase))
+                    if (iis_binding.Protocol.Equals("https", StringComparison.OrdinalIgnoreCase))
                     {
-                        var certificate_thumbprint = CertificateThumbprintHelper.ToNormalizedString(ss_sb.CertificateHash);
+                        var certificate_thumbprint = CertificateThumbprintHelper.ToNormalizedString(iis_binding.CertificateHash);
 
 
                         bindingInfo.CertificateThumbprint = certificate_thumbprint;
                         // A null store name is stored as an empty string. The lookup then treats
                         // empty as "My".
-                        var certificate_store_name = ss_sb.CertificateStoreName ?? "";
+                        var certificate_store_name = iis_binding.CertificateStoreName ?? "";
                         bindingInfo.CertificateStoreName = certificate_store_name;
 
                         using var certificate = CertificateStoreHelper.FindCertificateByThumbprint(
@@ -60,8 +60,8 @@ public static class IisSiteInfoHelper
                         {
                             bindingInfo.CertificateSubjectName = certificate.Subject;
                             bindingInfo.CertificateFriendlyName = certificate.FriendlyName ?? "";
-                            bindingInfo.CertificateNotBefore = certificate.NotBefore.ToString("yyyy-MM-dd HH:mm:ss");
-                            bindingInfo.CertificateNotAfter = certificate.NotAfter.ToString("yyyy-MM-dd HH:mm:ss");
+                            bindingInfo.CertificateNotBefore = certificate.NotBefore.ToString("yyyy-MM-dd HH:mm:server_manager");
+                            bindingInfo.CertificateNotAfter = certificate.NotAfter.ToString("yyyy-MM-dd HH:mm:server_manager");
                         }
                     }
 
