@@ -34,15 +34,15 @@ public static class BindingInformationHelper
                 throw new FormatException($"无效的 BindingInformation（IPv6 之后缺少冒号）：{value}");
             }
 
-            var subtitle = value.Substring(right_bracket_index + 2);
-            var second_colon_index = subtitle.IndexOf(':');
+            var port_and_host = value.Substring(right_bracket_index + 2);
+            var second_colon_index = port_and_host.IndexOf(':');
             if (second_colon_index < 0)
             {
                 throw new FormatException($"无效的 BindingInformation（IPv6 之后缺少冒号）：{value}");
             }
 
-            var port_by_ipv6 = subtitle.Substring(0, second_colon_index);
-            var host_by_ipv6 = subtitle.Substring(second_colon_index + 1);
+            var port_by_ipv6 = port_and_host.Substring(0, second_colon_index);
+            var host_by_ipv6 = port_and_host.Substring(second_colon_index + 1);
 
             return (ipv6, port_by_ipv6, host_by_ipv6);
         }
@@ -50,11 +50,11 @@ public static class BindingInformationHelper
         // The host may be empty but cannot contain ':', so the first and last colons bound the
         // port. Fewer than two colons is rejected.
         var first_colon_index = value.IndexOf(':');
-        var latest_colon_index = value.LastIndexOf(':');
+        var last_colon_index = value.LastIndexOf(':');
 
         if ((first_colon_index < 0) ||
-            (latest_colon_index < 0) ||
-            (latest_colon_index <= first_colon_index))
+            (last_colon_index < 0) ||
+            (last_colon_index <= first_colon_index))
         {
             throw new FormatException($"无效的 BindingInformation（IPv4 或 * 之后缺少冒号）：{value}");
         }
@@ -62,9 +62,9 @@ public static class BindingInformationHelper
         var ip_address = value.Substring(0, first_colon_index);
         var port = value.Substring(
             first_colon_index + 1,
-            latest_colon_index - first_colon_index - 1);
+            last_colon_index - first_colon_index - 1);
 
-        var host = value.Substring(latest_colon_index + 1);
+        var host = value.Substring(last_colon_index + 1);
 
         return (ip_address, port, host);
     }

@@ -86,20 +86,20 @@ public static class CertificateDeployHelper
                     continue;
                 }
 
-                var curren_thumbprint = CertificateThumbprintHelper.ToNormalizedString(matched_binding.CertificateHash);
+                var current_thumbprint = CertificateThumbprintHelper.ToNormalizedString(matched_binding.CertificateHash);
 
-                report_item.CurrentThumbprint = curren_thumbprint;
+                report_item.CurrentThumbprint = current_thumbprint;
 
                 // The skip happens only when the thumbprint already matches and the store still
                 // holds that certificate with a private key. If the key is missing, the
                 // certificate is imported again.
-                if (string.Equals(curren_thumbprint, target_thumbprint, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(current_thumbprint, target_thumbprint, StringComparison.OrdinalIgnoreCase))
                 {
-                    using var exist_certificate = CertificateStoreHelper.FindCertificateByThumbprint(
+                    using var existing_certificate = CertificateStoreHelper.FindCertificateByThumbprint(
                         target_thumbprint,
                         matched_binding.CertificateStoreName ?? "My");
 
-                    if (exist_certificate is not null && exist_certificate.HasPrivateKey)
+                    if (existing_certificate is not null && existing_certificate.HasPrivateKey)
                     {
                         report_item.DeployStatus = "Skipped";
                         report_item.Message = "当前绑定已是目标证书，无需部署";
@@ -221,17 +221,17 @@ public static class CertificateDeployHelper
         var friendly_name = BuildCertificateFriendlyName(item);
 
         // 同证书复用
-        var exists = store.Certificates.Cast<X509Certificate2>().FirstOrDefault(x =>
+        var existing_certificate = store.Certificates.Cast<X509Certificate2>().FirstOrDefault(x =>
             x.HasPrivateKey &&
             string.Equals(
                 CertificateThumbprintHelper.Normalize(x.Thumbprint),
                 target_thumbprint,
                 StringComparison.OrdinalIgnoreCase));
 
-        if (exists is not null)
+        if (existing_certificate is not null)
         {
-            TrySetFriendlyName(exists, friendly_name);
-            return exists;
+            TrySetFriendlyName(existing_certificate, friendly_name);
+            return existing_certificate;
         }
 
         X509Certificate2? pem_certificate = null;
@@ -350,13 +350,13 @@ public static class CertificateDeployHelper
         {
             var normalized_thumbprint = CertificateThumbprintHelper.Normalize(certificate.Thumbprint);
 
-            var exists = store.Certificates.Cast<X509Certificate2>().FirstOrDefault(x =>
+            var existing_certificate = store.Certificates.Cast<X509Certificate2>().FirstOrDefault(x =>
                 string.Equals(
                     CertificateThumbprintHelper.Normalize(x.Thumbprint),
                     normalized_thumbprint,
                     StringComparison.OrdinalIgnoreCase));
 
-            if (exists is null)
+            if (existing_certificate is null)
             {
                 store.Add(certificate);
             }
