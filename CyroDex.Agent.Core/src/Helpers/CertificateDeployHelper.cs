@@ -192,7 +192,7 @@ public static class CertificateDeployHelper
 
             var current_ssl_flags_text = BindingInformationHelper.GetSslFlags(x);
 
-            // 第一期仅识别标准 HTTPS 语义：
+            // 仅识别标准 HTTPS 语义：
             // - null(0) : 标准 HTTPS 绑定
             // - SniEnable(1) : SNI HTTPS 绑定
             // 其他 sslFlags 组合一律不视为可替换目标，
@@ -221,7 +221,7 @@ public static class CertificateDeployHelper
         var friendly_name = BuildCertificateFriendlyName(item);
 
         // 同证书复用
-        var existing_certificate = store.Certificates.Cast<X509Certificate2>().FirstOrDefault(x =>
+        var existing_certificate = store.Certificates.FirstOrDefault(x =>
             x.HasPrivateKey &&
             string.Equals(
                 CertificateThumbprintHelper.Normalize(x.Thumbprint),
@@ -262,7 +262,7 @@ public static class CertificateDeployHelper
             store.Add(pfx_certificate);
 
             // 重新从 store 取回，确保拿到的是最终落到证书存储中的实例
-            var imported = store.Certificates.Cast<X509Certificate2>().FirstOrDefault(x =>
+            var imported = store.Certificates.FirstOrDefault(x =>
                 x.HasPrivateKey &&
                 string.Equals(
                     CertificateThumbprintHelper.Normalize(x.Thumbprint),
@@ -346,11 +346,11 @@ public static class CertificateDeployHelper
         using var store = new X509Store(StoreName.CertificateAuthority, StoreLocation.LocalMachine);
         store.Open(OpenFlags.ReadWrite);
 
-        foreach (X509Certificate2 certificate in chain_collection.Cast<X509Certificate2>())
+        foreach (var certificate in chain_collection)
         {
             var normalized_thumbprint = CertificateThumbprintHelper.Normalize(certificate.Thumbprint);
 
-            var existing_certificate = store.Certificates.Cast<X509Certificate2>().FirstOrDefault(x =>
+            var existing_certificate = store.Certificates.FirstOrDefault(x =>
                 string.Equals(
                     CertificateThumbprintHelper.Normalize(x.Thumbprint),
                     normalized_thumbprint,
