@@ -132,7 +132,7 @@ public static class CentralServiceStub
             var request = JsonSerializer.Deserialize<TRequest>(body, GlobalJsonOptions.Default);
             if (request is null)
             {
-                return Results.Json(new GeneralResponse { Message = "请求体为空。" }, GlobalJsonOptions.Default, statusCode: 400);
+                return Results.Json(new GeneralResponse { Message = "请求体为空。" }, GlobalJsonOptions.Default, statusCode: StatusCodes.Status400BadRequest);
             }
 
             Console.WriteLine(path + " " + body);
